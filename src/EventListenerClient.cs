@@ -298,9 +298,9 @@ namespace AutoMate.Triggers.SPEventListener
                             }
                             else
                             {
-                                // The indexer throws instead of returning null when the title is
-                                // unknown, so the null test below does not handle a missing list.
-                                SPList list = web.Lists[listTitle];
+                                // TryGetList returns null when no list has the title, so a
+                                // missing list adds nothing.
+                                SPList list = web.Lists.TryGetList(listTitle);
                                 if (list != null)
                                 {
                                     receivers.AddRange(list.EventReceivers
@@ -370,7 +370,7 @@ namespace AutoMate.Triggers.SPEventListener
                         }
                         else if (scope == ScopeType.List)
                         {
-                            var list = web.Lists[listTitle];
+                            var list = web.Lists.TryGetList(listTitle);
 
                             // A list that is not found leaves nothing to delete, so the call
                             // quietly does nothing.

@@ -70,11 +70,9 @@ namespace AutoMate.Triggers.SPEventListener
             {
                 throw new ArgumentNullException(nameof(name));
             }
-            // Address is assigned before the already-open check, so it reflects the latest call
-            // even when that call throws.
-            Address = CreateAddress(port, name);
             if (EventService != null)
                 throw new InvalidOperationException("Channel already open");
+            Address = CreateAddress(port, name);
 
             // Security is off and the host must match exactly, which suits only the fixed
             // localhost address from CreateAddress.
