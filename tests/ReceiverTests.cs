@@ -45,7 +45,9 @@ public sealed class Listener : IDisposable
 
     public void Dispose()
     {
-        _host.Abort();
+        // Not Abort: under Mono that leaves the listener accepting on a stopped socket, which
+        // ends the process.
+        _host.Close();
     }
 }
 

@@ -4,6 +4,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.ServiceModel;
+using System.ServiceModel.Description;
 using System.Threading;
 using AutoMate.Utilities.v11;
 
@@ -30,7 +31,12 @@ namespace AutoMate.Triggers.SPEventListener.Service
         public ServiceHost Open(int port, string name)
         {
             var host = new ServiceHost(this);
-            host.AddServiceEndpoint(typeof(IEventService), new NetTcpBinding(SecurityMode.None), SPEventService.CreateAddress(port, name));
+            // Mono's net.tcp listener can lose a connection that comes in while an earlier one is
+            // closing, so one is served at a time; and it can miss one that comes in just as it
+            // starts to wait, until ReceiveTimeout ends that wait.
+            host.Description.Behaviors.Add(new ServiceThrottlingBehavior { MaxConcurrentSessions = 1 });
+            var binding = new NetTcpBinding(SecurityMode.None) { ReceiveTimeout = TimeSpan.FromSeconds(1) };
+            host.AddServiceEndpoint(typeof(IEventService), binding, SPEventService.CreateAddress(port, name));
             host.Open();
             return host;
         }
