@@ -82,10 +82,10 @@ namespace AutoMate.Triggers.SPEventListener
             // Start from the values in the event; the lookups below only replace them when they
             // find something.
             int groupId = properties.GroupId;
-            int UserId = properties.GroupUserId;
-            string UserName = properties.GroupUserLoginName;
-            string GroupName = properties.GroupName;
-            string RoleDefinitionName = properties.RoleDefinitionName;
+            int userId = properties.GroupUserId;
+            string userName = properties.GroupUserLoginName;
+            string groupName = properties.GroupName;
+            string roleDefinitionName = properties.RoleDefinitionName;
             // For role assignment events the principal can be a group or a user, so both lookups
             // are tried with the same id.
             if (properties.EventType == SPEventReceiverType.RoleAssignmentAdded ||
@@ -113,7 +113,7 @@ namespace AutoMate.Triggers.SPEventListener
                                     System.Diagnostics.EventLog.WriteEntry(EventListenerClient.EventSource, ex.ToString());
                                 }
                                 if (role != null)
-                                    RoleDefinitionName = role.Name;
+                                    roleDefinitionName = role.Name;
                             }
 
                             // Only one of the two lookups normally works, so one log entry per
@@ -134,16 +134,16 @@ namespace AutoMate.Triggers.SPEventListener
                                 try
                                 {
                                     user = web.SiteUsers.GetByID(properties.PrincipalId);
-                                    UserId = properties.PrincipalId;
+                                    userId = properties.PrincipalId;
                                 }
                                 catch (Exception ex)
                                 {
                                     System.Diagnostics.EventLog.WriteEntry(EventListenerClient.EventSource, ex.ToString());
                                 }
                                 if (group != null)
-                                    GroupName = group.Name;
+                                    groupName = group.Name;
                                 else if (user != null)
-                                    UserName = user.Name;
+                                    userName = user.Name;
                             }
 
                         }
@@ -166,20 +166,16 @@ namespace AutoMate.Triggers.SPEventListener
                     {
                         using (var web = site.OpenWeb())
                         {
-                            SPUser user = null;
-                            SPGroup group = null;
                             try
                             {
-                                group = web.SiteGroups.GetByID(properties.GroupId);
-                                GroupName = group.Name;
+                                groupName = web.SiteGroups.GetByID(properties.GroupId).Name;
                             }
                             catch
                             {
                             }
                             try
                             {
-                                user = web.SiteUsers.GetByID(properties.GroupUserId);
-                                UserName = user.Name;
+                                userName = web.SiteUsers.GetByID(properties.GroupUserId).Name;
                             }
                             catch
                             {
@@ -206,18 +202,18 @@ namespace AutoMate.Triggers.SPEventListener
                 {
                     item.GroupId = groupId.ToString();
                 }
-                item.GroupName = GroupName;
-                if (UserId > 0)
+                item.GroupName = groupName;
+                if (userId > 0)
                 {
-                    item.UserId = UserId.ToString();
+                    item.UserId = userId.ToString();
                 }
-                item.UserName = UserName;
+                item.UserName = userName;
                 // The role name and permissions are sent only with a role definition id, so a name
                 // with no id is dropped.
                 if (properties.RoleDefinitionId > 0)
                 {
                     item.RoleDefinitionId = properties.RoleDefinitionId.ToString();
-                    item.RoleDefinitionName = RoleDefinitionName;
+                    item.RoleDefinitionName = roleDefinitionName;
                     if (properties.RoleDefinitionPermissions != 0)
                         item.RoleDefinitionPermissions = properties.RoleDefinitionPermissions.ToString();
                 }
