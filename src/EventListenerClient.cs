@@ -279,18 +279,18 @@ namespace AutoMate.Triggers.SPEventListener
                                 {
                                     receivers.AddRange(list.EventReceivers
                                         .Cast<SPEventReceiverDefinition>()
-                                        .Where(tpDef => String.IsNullOrEmpty(name) || String.Equals(name, tpDef.Name))
-                                        .Select(tpDef =>
+                                        .Where(definition => String.IsNullOrEmpty(name) || String.Equals(name, definition.Name))
+                                        .Select(definition =>
                                         new EventReceiver()
                                         {
-                                            Assembly = tpDef.Assembly,
-                                            Class = tpDef.Class,
-                                            Data = tpDef.Data,
-                                            Id = tpDef.Id,
-                                            Name = tpDef.Name,
+                                            Assembly = definition.Assembly,
+                                            Class = definition.Class,
+                                            Data = definition.Data,
+                                            Id = definition.Id,
+                                            Name = definition.Name,
                                             Scope = ScopeType.List,
                                             SiteUrl = siteUrl,
-                                            Event = tpDef.Type.ToString(),
+                                            Event = definition.Type.ToString(),
                                             List = list.Title
                                         })
                                         );
@@ -305,18 +305,18 @@ namespace AutoMate.Triggers.SPEventListener
                                 {
                                     receivers.AddRange(list.EventReceivers
                                        .Cast<SPEventReceiverDefinition>()
-                                        .Where(tpDef => String.IsNullOrEmpty(name) || String.Equals(name, tpDef.Name))
-                                       .Select(tpDef =>
+                                        .Where(definition => String.IsNullOrEmpty(name) || String.Equals(name, definition.Name))
+                                       .Select(definition =>
                                        new EventReceiver()
                                        {
-                                           Assembly = tpDef.Assembly,
-                                           Class = tpDef.Class,
-                                           Data = tpDef.Data,
-                                           Id = tpDef.Id,
-                                           Name = tpDef.Name,
+                                           Assembly = definition.Assembly,
+                                           Class = definition.Class,
+                                           Data = definition.Data,
+                                           Id = definition.Id,
+                                           Name = definition.Name,
                                            Scope = ScopeType.List,
                                            SiteUrl = siteUrl,
-                                           Event = tpDef.Type.ToString(),
+                                           Event = definition.Type.ToString(),
                                            List = list.Title
                                        })
                                        );
@@ -329,18 +329,18 @@ namespace AutoMate.Triggers.SPEventListener
                         if (scope.HasFlag(ScopeType.Web))
                         {
                             receivers.AddRange(web.EventReceivers.Cast<SPEventReceiverDefinition>()
-                                .Where(tpDef => String.IsNullOrEmpty(name) || String.Equals(name, tpDef.Name))
-                                .Select(tpDef =>
+                                .Where(definition => String.IsNullOrEmpty(name) || String.Equals(name, definition.Name))
+                                .Select(definition =>
                                 new EventReceiver()
                                 {
-                                    Assembly = tpDef.Assembly,
-                                    Class = tpDef.Class,
-                                    Data = tpDef.Data,
-                                    Id = tpDef.Id,
-                                    Name = tpDef.Name,
+                                    Assembly = definition.Assembly,
+                                    Class = definition.Class,
+                                    Data = definition.Data,
+                                    Id = definition.Id,
+                                    Name = definition.Name,
                                     Scope = ScopeType.Web,
                                     SiteUrl = siteUrl,
-                                    Event = tpDef.Type.ToString(),
+                                    Event = definition.Type.ToString(),
                                 }));
                         }
                     }

@@ -26,7 +26,7 @@ namespace AutoMate.Triggers.SPEventListener.Extensions
             // otherwise its type must also match one of the names, ignoring case.
             var listeners = source
                 .OfType<SPEventReceiverDefinition>()
-                .Where(tpDef => eventNames.Any() ? string.Equals(name, tpDef.Name) && eventNames.Any(en => string.Equals(en, tpDef.Type.ToString(), StringComparison.InvariantCultureIgnoreCase)) : string.Equals(name, tpDef.Name))
+                .Where(definition => eventNames.Any() ? string.Equals(name, definition.Name) && eventNames.Any(eventName => string.Equals(eventName, definition.Type.ToString(), StringComparison.InvariantCultureIgnoreCase)) : string.Equals(name, definition.Name))
                 .ToList();
             // The matches are copied to a list first because deleting while enumerating the
             // collection would change it mid-loop.
