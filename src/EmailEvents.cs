@@ -25,7 +25,7 @@ namespace AutoMate.Triggers.SPEventListener
         {
             using (var service = InvokeCreateEventService())
             {
-                var item = new EventProperties
+                var eventProperties = new EventProperties
                 {
                     SiteURL = list.ParentWeb.Url,
                     ListTitle = list.Title,
@@ -34,7 +34,7 @@ namespace AutoMate.Triggers.SPEventListener
                 };
 
                 service.Open(receiverData);
-                service.Send(item);
+                service.Send(eventProperties);
             }
         }
 

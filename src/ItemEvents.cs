@@ -115,7 +115,7 @@ namespace AutoMate.Triggers.SPEventListener
                 fileName = GetFileName(properties.BeforeUrl);
             }
 
-            var item = new EventProperties
+            var eventProperties = new EventProperties
             {
                 SiteURL = properties.WebUrl,
                 ListTitle = properties.ListTitle,
@@ -133,7 +133,7 @@ namespace AutoMate.Triggers.SPEventListener
                 // Opened with the receiver data stored at registration, the same value sent as
                 // EventData.
                 service.Open(properties.ReceiverData);
-                service.Send(item);
+                service.Send(eventProperties);
             }
         }
 

@@ -57,7 +57,7 @@ namespace AutoMate.Triggers.SPEventListener
         {
             using (var service = InvokeCreateEventService())
             {
-                var item = new EventProperties
+                var eventProperties = new EventProperties
                 {
                     SiteURL = properties.WebUrl,
                     ListTitle = properties.ListTitle,
@@ -68,7 +68,7 @@ namespace AutoMate.Triggers.SPEventListener
                 };
 
                 service.Open(properties.ReceiverData);
-                service.Send(item);
+                service.Send(eventProperties);
             }
         }
 

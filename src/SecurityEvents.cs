@@ -191,7 +191,7 @@ namespace AutoMate.Triggers.SPEventListener
             }
             using (var service = InvokeCreateEventService())
             {
-                var item = new EventProperties
+                var eventProperties = new EventProperties
                 {
                     SiteURL = properties.WebFullUrl,
                     EventName = properties.EventType.ToString(),
@@ -200,27 +200,27 @@ namespace AutoMate.Triggers.SPEventListener
                 // A zero id means none; the field stays empty instead of being sent as "0".
                 if (groupId > 0)
                 {
-                    item.GroupId = groupId.ToString();
+                    eventProperties.GroupId = groupId.ToString();
                 }
-                item.GroupName = groupName;
+                eventProperties.GroupName = groupName;
                 if (userId > 0)
                 {
-                    item.UserId = userId.ToString();
+                    eventProperties.UserId = userId.ToString();
                 }
-                item.UserName = userName;
+                eventProperties.UserName = userName;
                 // The role name and permissions are sent only with a role definition id, so a name
                 // with no id is dropped.
                 if (properties.RoleDefinitionId > 0)
                 {
-                    item.RoleDefinitionId = properties.RoleDefinitionId.ToString();
-                    item.RoleDefinitionName = roleDefinitionName;
+                    eventProperties.RoleDefinitionId = properties.RoleDefinitionId.ToString();
+                    eventProperties.RoleDefinitionName = roleDefinitionName;
                     if (properties.RoleDefinitionPermissions != 0)
-                        item.RoleDefinitionPermissions = properties.RoleDefinitionPermissions.ToString();
+                        eventProperties.RoleDefinitionPermissions = properties.RoleDefinitionPermissions.ToString();
                 }
 
 
                 service.Open(properties.ReceiverData);
-                service.Send(item);
+                service.Send(eventProperties);
             }
         }
 
