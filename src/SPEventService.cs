@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Globalization;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
-using AutoMate.Triggers.SPEventListener;
 
 namespace AutoMate.Triggers.SPEventListener
 {

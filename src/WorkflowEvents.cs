@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using AutoMate.Triggers.SPEventListener;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Workflow;
 
